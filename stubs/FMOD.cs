@@ -167,7 +167,7 @@ namespace FMOD.Studio
         {
             EventState state;
             states.TryGetValue(handle, out state);
-            position = state != null ? (int)state.position : 0;
+            position = state != null ? (int)Math.Round(state.position) : 0;
             return state != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
 

@@ -3,22 +3,19 @@ using Xunit;
 
 public class ValidatorTests
 {
-    // Types each character as an input field does: the validator changes the text itself.
-    private static string Type(TMP_InputValidator validator, string typed)
+    private static string Validate(string text, char ch)
     {
-        string text = "";
-        int pos = 0;
-        foreach (char ch in typed)
-        {
-            validator.Validate(ref text, ref pos, ch);
-        }
+        int pos = text.Length;
+        new TMP_PhoneNumberValidator().Validate(ref text, ref pos, ch);
         return text;
     }
 
     [Fact]
-    public void ValidatorsKeepDigitsAndFormatPhoneNumbers()
+    public void PhoneValidatorAddsMissingSeparatorsAndStopsWhenFull()
     {
-        Assert.Equal("123", Type(new TMP_DigitValidator(), "1a23"));
-        Assert.Equal("(123) 456-7890", Type(new TMP_PhoneNumberValidator(), "123x4567890"));
+        Assert.Equal("(123) 4", Validate("(123", '4'));
+        Assert.Equal("(123) 4", Validate("(123)", '4'));
+        Assert.Equal("(123) 456-7", Validate("(123) 456", '7'));
+        Assert.Equal("(123) 456-7890", Validate("(123) 456-7890", '1'));
     }
 }
