@@ -63,7 +63,7 @@ public class Controls_ViewPage : MonoBehaviour
 
     // Metronome
     public AudioSource metronomeAudioSource; // Reference to AudioSource component for metronome playback
-    private bool isMetronomeEnabled = true; // Boolean to indicate whether metronome is enabled
+    private bool isMetronomeEnabled { get { return ViewPage.isMetronomeEnabled; } } // Whether the metronome toggle is on
 
     // Button Image
     private Image image;

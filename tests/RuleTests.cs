@@ -88,4 +88,13 @@ public class RuleTests : HostTest
         Assert.Contains("audio audioSource: 30 s, paused", screen);
         Assert.Contains(", paused,", Line(screen, "music"));
     }
+
+    [Fact]
+    public void RestartAndPauseFollowTheMetronomeToggle()
+    {
+        Host host = Open(4);
+        // On, then off: the toggle sets the metronome whatever an earlier scene left.
+        Assert.Contains("audio metronomeAudioSource: 0 s, stopped", Screen(host, "toggle metronomeToggle", "toggle metronomeToggle", "click btnRestart"));
+        Assert.Contains("audio metronomeAudioSource: 0 s, paused", Screen(host, "toggle metronomeToggle", "click btnPlay"));
+    }
 }
