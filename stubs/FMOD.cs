@@ -69,7 +69,6 @@ namespace FMOD.Studio
 
     public enum STOP_MODE
     {
-        ALLOWFADEOUT,
         IMMEDIATE
     }
 

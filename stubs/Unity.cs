@@ -367,7 +367,7 @@ namespace UnityEngine
         // A Unity text clip: m_SampleRate is its frame rate, m_StopTime its length.
         private static AnimationClip ReadAnimationClip(string file)
         {
-            AnimationClip clip = new AnimationClip { name = Path.GetFileNameWithoutExtension(file) };
+            AnimationClip clip = new AnimationClip();
             foreach (string line in File.ReadAllLines(file))
             {
                 string[] pair = line.Trim().Split(':');
@@ -383,7 +383,7 @@ namespace UnityEngine
         private static AudioClip ReadAudioClip(string file)
         {
             byte[] wav = File.ReadAllBytes(file);
-            AudioClip clip = new AudioClip { name = Path.GetFileNameWithoutExtension(file) };
+            AudioClip clip = new AudioClip();
             int byteRate = BitConverter.ToInt32(wav, 28);
             for (int i = 12; i + 8 <= wav.Length; i += 8 + BitConverter.ToInt32(wav, i + 4))
             {
