@@ -233,6 +233,7 @@ public class Controls_ViewPage : MonoBehaviour
                     // Turns the frame back into seconds. For example, frame 45 at 30 fps gives 1.5
                     // s.
                     currTime = fCurrentFrame / framerate;
+                    UpdateFMODTime(currTime);
                 }
                 else if (Input.GetKeyDown(".")) {
                     // The last frame index is the length times the framerate. For a 10 s clip at
@@ -244,6 +245,7 @@ public class Controls_ViewPage : MonoBehaviour
                     }
 
                     currTime = fCurrentFrame / framerate;
+                    UpdateFMODTime(currTime);
                 }
             }
 
@@ -267,9 +269,10 @@ public class Controls_ViewPage : MonoBehaviour
                 }
                 else if (currTime > loopEndTime && currTime <= loopEndTime + 0.5f)
                 {
-                    // currTime is applied to the animator and music only when UpdateTimeText runs
-                    // at the end of this frame.
+                    // currTime is applied to the animator and audio source when UpdateTimeText
+                    // runs at the end of this frame.
                     currTime = loopStartTime;
+                    UpdateFMODTime(currTime);
                 }
             }
 
@@ -596,7 +599,9 @@ public class Controls_ViewPage : MonoBehaviour
     {
         // Column 1 of timestamps holds the start time in seconds as a string. Column 0 holds the
         // figure name and column 2 the note.
-        UpdateTimeText(float.Parse(SelectDance.timestamps[index, 1]));
+        currTime = float.Parse(SelectDance.timestamps[index, 1]);
+        UpdateTimeText(currTime);
+        UpdateFMODTime(currTime);
     }
 
     private void HideSegmentationProgressBar()
@@ -660,6 +665,12 @@ public class Controls_ViewPage : MonoBehaviour
             {
                 txtFigName.text = SelectDance.timestamps[SelectDance.cntTimestamps - 1, 0];
             }
+        }
+
+        // With one figure the loop above never runs.
+        if (SelectDance.cntTimestamps == 1 && time > float.Parse(SelectDance.timestamps[0, 1]))
+        {
+            txtFigName.text = SelectDance.timestamps[0, 0];
         }
     }
 
@@ -741,6 +752,7 @@ public class Controls_ViewPage : MonoBehaviour
             // seconds.
             float time = ConvertToSeconds(texts[1].text);
             UpdateTimeText(time);
+            UpdateFMODTime(time);
         }
 
         // Resume playback if paused
@@ -780,6 +792,7 @@ public class Controls_ViewPage : MonoBehaviour
             }
 
             UpdateTimeText(loopStartTime);
+            UpdateFMODTime(loopStartTime);
             // Change image to blue        
             btnLoop.GetComponent<Image>().sprite = Resources.Load<Sprite> ("Icons/iconRewindBlue");
         }

@@ -134,7 +134,7 @@ public class SelectDance : MonoBehaviour
                     line = TrimTime(line); 
                     timestamps[index, 1] = line;
                 }
-                else if(line.Equals("") == false)
+                else if(line.Equals("") == false && index >= 0)
                 {
                     // Each later non-empty line overwrites column 2.
                     timestamps[index, 2] = line;
@@ -151,14 +151,14 @@ public class SelectDance : MonoBehaviour
 
    /// <summary>
    /// Keeps the text before the first space, so "  0:45 - 1:10" becomes "0:45". A line with no
-   /// space makes Substring(0, -1) throw ArgumentOutOfRangeException.
+   /// space is kept whole.
    /// </summary>
    private string TrimTime(string line)
     {   
         string cleanString = line.Trim();
         int indexOfSpace = cleanString.IndexOf(' ');
 
-        return cleanString.Substring(0, indexOfSpace);
+        return indexOfSpace < 0 ? cleanString : cleanString.Substring(0, indexOfSpace);
     }
 
     /// <summary>

@@ -106,15 +106,19 @@ public class JobTests : HostTest
         Assert.Contains("audio metronomeAudioSource: 0 s, stopped", Screen(host, "wait 0.2"));
         Assert.EndsWith("playing", Line(Screen(host, "wait 0.33"), "audio metronomeAudioSource"));
 
-        // Setting the field from the slider runs the field's listener too, which writes the bare number.
         string[] screen = Screen(host, "slide bpmSlider 60");
-        Assert.Contains("text bpmText: 60", screen);
+        Assert.Contains("text bpmText: 60 BPM", screen);
         Assert.Contains("input bpmInputField: 60", screen);
         screen = Screen(host, "type bpmInputField 90");
         Assert.Contains("text bpmText: 90 BPM", screen);
         Assert.Contains("slider bpmSlider: 90", screen);
 
         Assert.Contains("audio metronomeAudioSource: 0 s, stopped", Screen(host, "toggle metronomeToggle", "wait 1"));
+
+        // Left on, it starts off again when the dance is reopened.
+        screen = Screen(host, "toggle metronomeToggle", "click btnExit", "pick dropdown 4", "click btnView", "wait 0.55");
+        Assert.Contains("toggle metronomeToggle: off", screen);
+        Assert.Contains("audio metronomeAudioSource: 0 s, stopped", screen);
     }
 
     [Fact]
@@ -182,7 +186,9 @@ public class JobTests : HostTest
     public void KeysStepFramesWhilePausedWithinTheClip()
     {
         Host host = Open(4);
-        Assert.Contains("audio audioSource: 0.2 s, paused", Screen(host, "click btnPlay", "key .", "key ."));
+        string[] screen = Screen(host, "click btnPlay", "key .", "key .");
+        Assert.Contains("audio audioSource: 0.2 s, paused", screen);
+        Assert.StartsWith("music event:/slowDown: 200 ms", Line(screen, "music"));
         Assert.Contains("audio audioSource: 0.1 s, paused", Screen(host, "key ,"));
         Assert.Contains("audio audioSource: 0 s, paused", Screen(host, "key ,", "key ,"));
         Assert.Contains("audio audioSource: 45 s, paused", Screen(host, "slide timeSlider 1", "key ."));
@@ -197,6 +203,7 @@ public class JobTests : HostTest
         string[] screen = Screen(host, "click line2", "wait 0.5");
         Assert.Contains("text txtTime: 0:15", screen);
         Assert.Contains("text txtFigName: Fig. 2 Chase", screen);
+        Assert.StartsWith("music event:/slowDown: 15500 ms", Line(screen, "music"));
 
         screen = Screen(host, "click btnSegmentView");
         Assert.Contains("text txtFigure1: Fig. 1 Waltz", screen);
@@ -205,6 +212,7 @@ public class JobTests : HostTest
         screen = Screen(host, "click btnPlay", "click btnSegment1");
         Assert.Contains("text txtTime: 0:00", screen);
         Assert.Contains("image btnPlay: iconPause", screen);
+        Assert.StartsWith("music event:/slowDown: 0 ms", Line(screen, "music"));
 
         Assert.Contains("image btnLoop1: iconRewindBlue", Screen(host, "click btnLoop1"));
         Assert.Contains("text txtFigName: Fig. 1 Waltz", Screen(host, "wait 16"));

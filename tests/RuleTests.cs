@@ -39,9 +39,11 @@ public class RuleTests : HostTest
     public void LoopJumpsBackUntilClickedAgainOrTheTimeLeavesTheFigure()
     {
         Host host = Open(4); // Figures start at 0, 12, 24 and 36 s of 45 s
-        Screen(host, "click btnSegmentView", "click btnLoop2", "slide timeSlider 0.531");
+        Assert.StartsWith("music event:/slowDown: 12000 ms", Line(Screen(host, "click btnSegmentView", "click btnLoop2"), "music"));
+        Screen(host, "slide timeSlider 0.531");
         string[] screen = Screen(host, "wait 0.5");
         Assert.Contains("text txtTime: 0:12", screen);
+        Assert.StartsWith("music event:/slowDown: 12367 ms", Line(screen, "music"));
         Assert.Contains("image btnLoop2: iconRewindBlue", screen);
 
         Assert.Contains("image btnLoop2: iconRewindWhite", Screen(host, "click btnLoop2"));
@@ -75,7 +77,7 @@ public class RuleTests : HostTest
 
         screen = Screen(host, "type bpmInputField abc");
         Assert.Contains("slider bpmSlider: 240", screen);
-        Assert.Contains("text bpmText: 240", screen);
+        Assert.Contains("text bpmText: 240 BPM", screen);
     }
 
     [Fact]
@@ -93,7 +95,7 @@ public class RuleTests : HostTest
     public void RestartAndPauseFollowTheMetronomeToggle()
     {
         Host host = Open(4);
-        // On, then off: the toggle sets the metronome whatever an earlier scene left.
+        // On, then off: restart leaves it stopped.
         Assert.Contains("audio metronomeAudioSource: 0 s, stopped", Screen(host, "toggle metronomeToggle", "toggle metronomeToggle", "click btnRestart"));
         Assert.Contains("audio metronomeAudioSource: 0 s, paused", Screen(host, "toggle metronomeToggle", "click btnPlay"));
     }

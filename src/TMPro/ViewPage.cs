@@ -58,6 +58,7 @@ public class ViewPage : MonoBehaviour
         btnDanceInfo.enabled = false;
         // Set before the toggle listener is added, so OnMetronomeToggleChanged does not run here.
         metronomeToggle.isOn = false;
+        isMetronomeEnabled = false;
    
 
         //Set panels to false initially 
@@ -194,7 +195,7 @@ public class ViewPage : MonoBehaviour
         {
             // For example, typing 500 with a slider maximum of 240 gives 240.
             bpm = Mathf.Clamp(parsedValue, bpmSlider.minValue, bpmSlider.maxValue);
-            bpmText.text = bpm.ToString("F0");
+            bpmText.text = bpm.ToString("F0") + " BPM";
             // This runs OnBpmSliderChanged, which rewrites the field text to the clamped value.
             bpmSlider.value = bpm;
             metronomeInterval = 60f / bpm;
