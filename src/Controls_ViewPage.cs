@@ -929,13 +929,13 @@ public class Controls_ViewPage : MonoBehaviour
     }
 
     private void ResetCommentIcon() {
-        Button[] btnLoops = containerSegmentViewer.GetComponentsInChildren<Button>();
+        Button[] btnComments = containerSegmentViewer.GetComponentsInChildren<Button>();
 
-        for (int i = 0; i < btnLoops.Length; i++)
+        for (int i = 0; i < btnComments.Length; i++)
         {
             // Reset all comment images
             if (i % 3 == 2)
-                btnLoops[i].GetComponent<Image>().sprite = Resources.Load<Sprite> ("Icons/iconCommentWhite");
+                btnComments[i].GetComponent<Image>().sprite = Resources.Load<Sprite> ("Icons/iconCommentWhite");
         }
     }
 

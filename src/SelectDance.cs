@@ -45,10 +45,10 @@ public class SelectDance : MonoBehaviour
     /// <summary>
     /// The dance buttons and the back button are always shown opposite each other.
     /// </summary>
-    private void SetPanels(bool index)
+    private void SetPanels(bool isVisible)
     {
-        panelButtons.SetActive(index);
-        btnBack.SetActive(!index);
+        panelButtons.SetActive(isVisible);
+        btnBack.SetActive(!isVisible);
     }
     
     private void ReadDanceInfoTextFile(string filename) 
@@ -165,9 +165,9 @@ public class SelectDance : MonoBehaviour
     /// The first space-separated token must be "Fig." in any case. "FIG. 2" matches, but "Fig.2"
     /// and lines with a leading space do not.
     /// </summary>
-    private bool CheckFirstWord(string word)
+    private bool CheckFirstWord(string line)
     {
-        string[] arrWord = word.Split(' ');
+        string[] arrWord = line.Split(' ');
         return arrWord[0].Equals("Fig.", System.StringComparison.OrdinalIgnoreCase);
     }
 

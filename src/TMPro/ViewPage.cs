@@ -66,7 +66,7 @@ public class ViewPage : MonoBehaviour
         volumePanel.SetActive(false);
         
         //Automatically hide the panels after 10sec
-        StartCoroutine(LoadLevelAfterDelay(delay));
+        StartCoroutine(HidePanelsAfterDelay(delay));
 
         SetDanceInfo();
         btnExit.onClick.AddListener(Exit);
@@ -205,7 +205,7 @@ public class ViewPage : MonoBehaviour
     /// <summary>
     /// Runs once, started from Start.
     /// </summary>
-    IEnumerator LoadLevelAfterDelay(float delay)
+    IEnumerator HidePanelsAfterDelay(float delay)
     {
         yield return new WaitForSeconds(delay);
 
