@@ -147,9 +147,8 @@ public class Controls_ViewPage : MonoBehaviour
         {
             // NONBLOCKING means createSound returns before loading finishes. LOOP_NORMAL repeats
             // the song.
-            MODE mode = (MODE)(MODE.CREATECOMPRESSEDSAMPLE | MODE.LOOP_NORMAL | MODE.NONBLOCKING);
+            MODE mode = MODE.CREATECOMPRESSEDSAMPLE | MODE.LOOP_NORMAL | MODE.NONBLOCKING;
 
-            EventInstance instance = new EventInstance(instancePtr);
             PROGRAMMER_SOUND_PROPERTIES parameter = (PROGRAMMER_SOUND_PROPERTIES)Marshal.PtrToStructure(parameterPtr, typeof(PROGRAMMER_SOUND_PROPERTIES));
 
             FMOD.Sound sound;
@@ -510,8 +509,6 @@ public class Controls_ViewPage : MonoBehaviour
             if (time >= 0 && time <= audioSource.clip.length)
             {
                 audioSource.time = time; // Update audio source time
-                // This value is computed but never used.
-                double timelineTime = Math.Ceiling(time * 1000.0f);
             }
             else
             {
@@ -723,7 +720,7 @@ public class Controls_ViewPage : MonoBehaviour
                                                                         buttons[btnIndex],
                                                                         buttons[btnIndex - 1],
                                                                         buttons[btnIndex - 1],
-                                                                        (SelectDance.cntTimestamps * 3) - 1));
+                                                                        cntMaxButtons - 1));
             }
             // If Comment from triple button
             else if (btnIndex % 3 == 2)
